@@ -54,7 +54,7 @@ namespace wallstreet
            
             // The symbols are requested in a single call, so one download refreshes all eight
             // boxes.
-            string url = "http://download.finance.yahoo.com/d/quotes.csv?s=INDU+^GSPC+^IXIC+^GDAXI+^FTSE+^HSI+^N225+^SSEC&f=snl1p2";
+            string url = "http://download.finance.yahoo.com/d/quotes.csv?s=^DJI+^GSPC+^IXIC+^GDAXI+^FTSE+^HSI+^N225+000001.SS&f=snl1p2";
             WebClient client = new WebClient();
             client.DownloadStringCompleted += new DownloadStringCompletedEventHandler(client_DownloadStringCompleted);
             client.DownloadStringAsync(new Uri(url));
