@@ -91,7 +91,7 @@ namespace wallstreet
 
             NewsFeed selectedNewsFeed = lboNews.SelectedItem as NewsFeed;
             
-            if (selectedNewsFeed != null && selectedNewsFeed.Link != "")
+            if (selectedNewsFeed != null && !string.IsNullOrEmpty(selectedNewsFeed.Link))
             {
                 // The chosen story is stored under one settings key, so each selection overwrites
                 // the previous one for the detail view to read.

@@ -16,5 +16,10 @@ namespace wallstreet
             stockIndex.loadInfo();
             news.loadInfo();
         }
+
+        private void news_goToNewsView(object sender, EventArgs e)
+        {
+            NavigationService.Navigate(new Uri("/NewsView.xaml", UriKind.Relative));
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -54,5 +55,35 @@ public class AppTests : IDisposable
             new[] { boxes.markedSandP.lblHeader.Text, boxes.markedSandP.lblValue.Text, boxes.markedSandP.lblChange.Text, boxes.markedSandP.lblChange.Foreground.Color.ToString() });
         Assert.Equal("▲ +0.00%", boxes.markedShanghai.lblChange.Text);
         Assert.Equal("", boxes.markedNasdaq.lblValue.Text);
+    }
+
+    [Fact]
+    public void HeadlinesListTitlesAndATapOpensTheStory()
+    {
+        var news = Start("", "international\tMon, 07 Dec 2026\tFirst\thttp://a/1\tplain\ninternational\tTue, 08 Dec 2026\tSecond\thttp://a/2\t<p>Rates <b>held</b></p>\nbusiness\tWed\tOther\thttp://a/3\tx\n").news;
+        Assert.Equal("Title", news.lboNews.DisplayMemberPath);
+        Assert.Equal(new[] { "First", "Second", "" }, news.lboNews.ItemsSource.Cast<NewsFeed>().Select(story => story.Title));
+
+        news.lboNews.SelectedIndex = 2;
+        Assert.IsType<MainPage>(app.RootFrame.Content);
+
+        news.lboNews.SelectedIndex = 1;
+        var view = (NewsView)app.RootFrame.Content;
+        Assert.Equal(new[] { "Second", "Tue, 08 Dec 2026", "Rates held", "http://a/2" },
+            new[] { view.lblTitle.Text, view.lblPublished.Text, view.lblDescription.Text, view.lblLink.Text });
+        Assert.Equal(-1, news.lboNews.SelectedIndex);
+
+        // Back shows the main page again, which reloads its parts.
+        app.RootFrame.GoBack();
+        Assert.Null(news.lboNews.ItemsSource);
+        ui.RunUntilIdle();
+        Assert.Equal(3, news.lboNews.ItemsSource.Cast<NewsFeed>().Count());
+    }
+
+    [Fact]
+    public void NewsThatIsNotRssLeavesTheListEmpty()
+    {
+        // With no news data the server answers the feed with an empty body.
+        Assert.Null(Start("", null).news.lboNews.ItemsSource);
     }
 }
