@@ -64,6 +64,10 @@ namespace wallstreet
         void client_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
 
+            // A failed download has no text to read, so the boxes stay cleared as loadInfo left them.
+            if (e.Error != null)
+                return;
+
             // Each line of the downloaded text holds one index quote.
             using (StringReader reader = new StringReader(e.Result))
             {

@@ -55,6 +55,12 @@ public class AppTests : IDisposable
             new[] { boxes.markedSandP.lblHeader.Text, boxes.markedSandP.lblValue.Text, boxes.markedSandP.lblChange.Text, boxes.markedSandP.lblChange.Foreground.Color.ToString() });
         Assert.Equal("▲ +0.00%", boxes.markedShanghai.lblChange.Text);
         Assert.Equal("", boxes.markedNasdaq.lblValue.Text);
+
+        // A failed download leaves the boxes cleared.
+        server.Stop();
+        boxes.loadInfo();
+        ui.RunUntilIdle();
+        Assert.Equal("", boxes.markedDowJones.lblValue.Text);
     }
 
     [Fact]
