@@ -54,8 +54,7 @@ namespace wallstreet
                     // leaves the list empty, since loadInfo cleared it before the request.
                     XElement RSSItems = XElement.Parse(e.Result);
 
-                    foreach (XElement item in from item in RSSItems.Elements("channel").Elements("item")
-                                              select item)
+                    foreach (XElement item in RSSItems.Elements("channel").Elements("item"))
                     {
                         myNews.Add(new NewsFeed()
                         {
